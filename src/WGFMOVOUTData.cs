@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using ReflectionStudio.Core.Events;
-using ReflectionStudio.Components.Classes.Configuration;
 
 namespace WPFExcelReport
 {

@@ -12,9 +12,7 @@ using System.Data.OracleClient;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Core.Database;
 using ReflectionStudio.Core.Helpers;
-using ReflectionStudio.Core.WorkingObjects;
 using ReflectionStudio.Components.UserControls;
-using ReflectionStudio.Components.Classes;
 using System.Diagnostics;
 
 
@@ -45,6 +43,7 @@ namespace WPFExcelReport
         private ExcelX.ExcelLib.ExcelAgent m_exAgent;
         private System.Data.DataTable tableUI;
         private string LASTINVDATE;
+        private DatePicker dateChooser;
 
 
         /// <summary>
