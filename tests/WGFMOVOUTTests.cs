@@ -94,7 +94,7 @@ public class WGFMOVOUTTests
     [Fact]
     public void QueryWithoutServiceGivesEmptySet()
     {
-        Assert.Equal(0, Query(null, "", "").Tables.Count);
+        Assert.Empty(Query(null, "", "").Tables);
     }
 
     private static Dictionary<string, object> Parameters()
