@@ -55,9 +55,10 @@ namespace ExcelX.ExcelLib
         {
             this.file = MapPath(file);
             workbook = File.Exists(this.file) ? Read(this.file) : template;
-            if (workbook.GetSheetIndex(sheetName) >= 0)
+            int existing = workbook.GetSheetIndex(sheetName);
+            if (existing >= 0)
             {
-                workbook.RemoveSheetAt(workbook.GetSheetIndex(sheetName));
+                workbook.RemoveSheetAt(existing);
             }
             sheet = workbook.CloneSheet(workbook.GetSheetIndex(standard));
             workbook.SetSheetName(workbook.GetSheetIndex(sheet), sheetName);
