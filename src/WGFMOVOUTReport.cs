@@ -95,9 +95,8 @@ namespace WPFExcelReport
             exAgent.Company = strCompany;
             exAgent.strExcelFile = strExcelFile;
 
-            // Month and day are not zero-padded, so the name is not fixed-width; for example 5 Jan
-            // 2024 gives "202415".
-            string SdateTime = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+            // yyyyMMdd, so each day has its own name; for example 5 Jan 2024 gives "20240105".
+            string SdateTime = DateTime.Now.ToString("yyyyMMdd");
             PFILE = "Warehouse\\" + "每日成品布出仓" + SdateTime + ".xls";
          
             // The sheet is named after the current time with the colons removed, such as "1435"

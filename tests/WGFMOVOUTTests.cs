@@ -128,7 +128,7 @@ public class WGFMOVOUTTests
 
     private static string ReportFile()
     {
-        return Path.GetFullPath("Warehouse/每日成品布出仓" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + ".xls");
+        return Path.GetFullPath("Warehouse/每日成品布出仓" + DateTime.Now.ToString("yyyyMMdd") + ".xls");
     }
 
     [Fact]
