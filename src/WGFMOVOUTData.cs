@@ -124,8 +124,8 @@ namespace WPFExcelReport
 
             DataTable dt = null;
             string col;
-            byte[] utf8bytes;
-            string utf8Str;
+            byte[] rawBytes;
+            string decodedText;
             string regexbox;
 
                   string BYEAR = dwABPOS["WBSRTDATE"].ToString().Trim();
@@ -166,7 +166,7 @@ namespace WPFExcelReport
 
                         regexbox = "";
                         col = "";
-                        utf8Str = "";
+                        decodedText = "";
 
 
                         List<DataRow> dlt = new List<DataRow>();
@@ -179,42 +179,42 @@ namespace WPFExcelReport
                             // and decoding those as gb2312 yields the Chinese text. Every column
                             // listed here must exist in the result, or the indexer throws and the
                             // whole load is dropped.
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
                             col = "KDNAME1";
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
 
                             col = "WBBBESCHICH";
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
 
                             col = "VBEZ";
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
                             col = "VKPNEUBEN";
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
                             col = "VVANAME1";
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
 
                             col = "WBBDPART";
-                            utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                            utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                            row[col] = utf8Str;
+                            rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                            decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                            row[col] = decodedText;
 
                         }
 
@@ -290,14 +290,14 @@ namespace WPFExcelReport
                   {
                       dsResult.Tables[0].TableName = TableName;
 
-                      string utf8Str = ""; string col = "";
-                      byte[] utf8bytes;
+                      string decodedText = ""; string col = "";
+                      byte[] rawBytes;
                       foreach (DataRow row in dsResult.Tables["COLORDES"].Rows)
                       {
                           col = "COLORDES";
-                          utf8bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
-                          utf8Str = Encoding.GetEncoding("gb2312").GetString(utf8bytes);
-                          row[col] = utf8Str;
+                          rawBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(row[col].ToString().Trim());
+                          decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
+                          row[col] = decodedText;
 
                           dwABPOS["COLORDES"] = row["COLORDES"];
 
