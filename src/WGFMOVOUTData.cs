@@ -114,7 +114,7 @@ namespace WPFExcelReport
           /// Returns a DataSet whose "VVLIEF" table holds the shipments. On any failure the error
           /// is traced and an empty or partly filled DataSet comes back, never an exception.
           /// </summary>
-          public DataSet GetRawData(DataRow dwABPOS)
+          public DataSet GetRawData(DataRow dwUI)
         {
             DataSet dsTarget = new DataSet();
 
@@ -128,10 +128,10 @@ namespace WPFExcelReport
             string decodedText;
             string regexbox;
 
-                  string BYEAR = dwABPOS["WBSRTDATE"].ToString().Trim();
-                  string EYEAR = dwABPOS["WBENTDATE"].ToString().Trim();
-                  string ARTICLE = dwABPOS["ARTICLE"].ToString().Trim();
-                  string WBBDPART = dwABPOS["BATCH"].ToString().Trim();
+                  string WBSRTDATE = dwUI["WBSRTDATE"].ToString().Trim();
+                  string WBENTDATE = dwUI["WBENTDATE"].ToString().Trim();
+                  string ARTICLE = dwUI["ARTICLE"].ToString().Trim();
+                  string WBBDPART = dwUI["BATCH"].ToString().Trim();
 
                 try
                 {
@@ -149,8 +149,8 @@ namespace WPFExcelReport
                         + " AND WBBDPART like :WBBDPART||'%'  order by 1,2,3 ";
 
                     orlReadCommand.CommandText = strSQL;
-                    orlReadCommand.Parameters.Add("BYEAR", OracleType.NVarChar).Value = BYEAR;
-                    orlReadCommand.Parameters.Add("EYEAR", OracleType.NVarChar).Value = EYEAR;
+                    orlReadCommand.Parameters.Add("BYEAR", OracleType.NVarChar).Value = WBSRTDATE;
+                    orlReadCommand.Parameters.Add("EYEAR", OracleType.NVarChar).Value = WBENTDATE;
                     orlReadCommand.Parameters.Add("ARTICLE", OracleType.NVarChar).Value = ARTICLE;
                     orlReadCommand.Parameters.Add("WBBDPART", OracleType.NVarChar).Value = WBBDPART;
                     setTemp = Connect2Proxy(orlReadCommand);
@@ -225,10 +225,10 @@ namespace WPFExcelReport
 
 
 
-                        foreach (DataTable dableOne in setTemp.Tables)
+                        foreach (DataTable tableOne in setTemp.Tables)
                         {
                             //临时记录中的dataset
-                            setUI = ImportDataTable(setUI, dableOne);
+                            setUI = ImportDataTable(setUI, tableOne);
                             // Enumerates the imported copy, not dt, so COLORDES is written into
                             // the rows that end up in setUI and dsTarget.
                             DataTable dt1 = setUI.Tables["VVLIEF"];
@@ -262,11 +262,11 @@ namespace WPFExcelReport
 
 
           /// <summary>
-          /// Writes the colour text into dwABPOS["COLORDES"] and copies the lookup result into
+          /// Writes the colour text into dwVVLIEF["COLORDES"] and copies the lookup result into
           /// dsTarget as table "COLORDES", replacing that table's earlier rows. When several
           /// distinct descriptions match, the last one read wins.
           /// </summary>
-          public DataSet GetCOLORDES(DataSet dsTarget, DataRow dwABPOS)
+          public DataSet GetCOLORDES(DataSet dsTarget, DataRow dwVVLIEF)
           {
               string TableName = "COLORDES";
 
@@ -280,7 +280,7 @@ namespace WPFExcelReport
      
                   // The key is the trimmed WBBBESCHICH value, matched against the trimmed
                   // characters 3 to 12 of SDKEY where SDKEY starts with "00".
-                  orlReadCommand.Parameters.Add("ABPBESCHICH", OracleType.NVarChar).Value = dwABPOS["WBBBESCHICH"].ToString().Trim();
+                  orlReadCommand.Parameters.Add("ABPBESCHICH", OracleType.NVarChar).Value = dwVVLIEF["WBBBESCHICH"].ToString().Trim();
 
 
                   dsResult = Connect2Proxy(orlReadCommand);
@@ -299,7 +299,7 @@ namespace WPFExcelReport
                           decodedText = Encoding.GetEncoding("gb2312").GetString(rawBytes);
                           row[col] = decodedText;
 
-                          dwABPOS["COLORDES"] = row["COLORDES"];
+                          dwVVLIEF["COLORDES"] = row["COLORDES"];
 
 
                       }
@@ -308,7 +308,7 @@ namespace WPFExcelReport
 
 
 
-                  foreach (DataTable dableOne in dsResult.Tables)
+                  foreach (DataTable tableOne in dsResult.Tables)
                   {
                       //临时记录中的dataset
                       if (dsTarget.Tables.Contains(TableName))
@@ -318,7 +318,7 @@ namespace WPFExcelReport
                           dsTarget.Tables[TableName].Clear();
                       }
 
-                      dsTarget = ImportDataTable(dsTarget, dableOne);
+                      dsTarget = ImportDataTable(dsTarget, tableOne);
 
                   }
 
