@@ -57,12 +57,12 @@ namespace WPFExcelReport
         /// Writes one spreadsheet row per "VVLIEF" row, starting at row xStart and column yStart. A
         /// missing table or column stops the fill at that point; the error is traced, not thrown.
         /// </summary>
-        public void FillInExcelData(System.Collections.ArrayList columns, System.Data.DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public void FillInExcelData(System.Collections.ArrayList columns, System.Data.DataSet setSource, int xStart = 2, int yStart = 1)
         {
             try
             {
                 int xCell = xStart; int yCell = yStart;
-                DataTable table = setSoruce.Tables["VVLIEF"];
+                DataTable table = setSource.Tables["VVLIEF"];
                 foreach (DataRow row in table.Rows)
                 {
                     yCell = yStart;
