@@ -120,13 +120,11 @@ namespace WPFExcelReport
 
             DataSet setUI = new DataSet();
             DataSet setTemp = new DataSet();
-            DataSet fullSet = new DataSet();
 
             DataTable dt = null;
             string col;
             byte[] rawBytes;
             string decodedText;
-            string regexbox;
 
                   string WBSRTDATE = dwUI["WBSRTDATE"].ToString().Trim();
                   string WBENTDATE = dwUI["WBENTDATE"].ToString().Trim();
@@ -164,12 +162,10 @@ namespace WPFExcelReport
 
                         SetDefault(dt);
 
-                        regexbox = "";
                         col = "";
                         decodedText = "";
 
 
-                        List<DataRow> dlt = new List<DataRow>();
                         ListWGSummary = new List<WGSummary>();
                         foreach (DataRow row in dt.Rows)
                         {
@@ -342,7 +338,6 @@ namespace WPFExcelReport
           /// </summary>
           public DataSet BuildWBBST(DataRow dwUI)
           {
-              string BAPI = "查询完成";
               DataSet raw = new DataSet();
               DataSet intotal = new DataSet();
               try
