@@ -85,7 +85,7 @@ namespace WPFExcelReport
         public override void WriteExcelReport(string fileType)
         {
             string PFILE = "";
-            string ASHEET = ""; string STANDARD = "WGFMOVOUT";
+            string ASHEET = "";
 
 
             strExcelFile = "ZENVAREL\\ZENVARELInventory.xls";
@@ -104,7 +104,7 @@ namespace WPFExcelReport
             ASHEET = DateTime.Now.ToShortTimeString().Replace(":", "");
  
 
-            exAgent.CreateNewSheet(PFILE, STANDARD, ASHEET, "", "");
+            exAgent.CreateNewSheet(PFILE, Standard, ASHEET, "", "");
             // Data begins on row 5, leaving rows 1 to 4 for the template header.
             FillInExcelData(columns, dsSource, 5, 1);
 
