@@ -119,13 +119,13 @@ namespace WPFExcelReport
                 setUI.Clear();
                 setUI.AcceptChanges();
 
-                string BYEAR = txtBYEAR.Text.ToString(); string BMONTH = m_Data.Right("00" + txtBMONTH.Text.ToString(), 2); string BDAY = m_Data.Right("00" + txtBDAY.Text.ToString(), 2);
-                string EYEAR = txtEYEAR.Text.ToString(); string EMONTH = m_Data.Right("00" + txtEMONTH.Text.ToString(), 2); string EDAY = m_Data.Right("00" + txtEDAY.Text.ToString(), 2);
+                string BYEAR = txtBYEAR.Text; string BMONTH = m_Data.Right("00" + txtBMONTH.Text, 2); string BDAY = m_Data.Right("00" + txtBDAY.Text, 2);
+                string EYEAR = txtEYEAR.Text; string EMONTH = m_Data.Right("00" + txtEMONTH.Text, 2); string EDAY = m_Data.Right("00" + txtEDAY.Text, 2);
 
                 // Builds the yyyyMMdd bounds the query compares as strings; for example year 2024,
                 // month 3, day 7 gives "20240307".
-                string WBSRTDATE = BYEAR + m_Data.Right("00" + BMONTH, 2) + m_Data.Right("00" + BDAY.ToString(), 2);
-                string WBENTDATE = EYEAR + m_Data.Right("00" + EMONTH, 2) + m_Data.Right("00" + EDAY.ToString(), 2);
+                string WBSRTDATE = BYEAR + m_Data.Right("00" + BMONTH, 2) + m_Data.Right("00" + BDAY, 2);
+                string WBENTDATE = EYEAR + m_Data.Right("00" + EMONTH, 2) + m_Data.Right("00" + EDAY, 2);
                 string ARTICLE = txtArticle.Text.Trim();
                 string WBBDPART = txtBATCH.Text.Trim();
                 
